@@ -1,0 +1,33 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Forces the minimal toggle on whenever none of the other toggles is on.
+/// </summary>
+public class ToggleControl : MonoBehaviour
+{
+    [SerializeField] private Toggle MinimalToggle;
+    [SerializeField] private System.Collections.Generic.List<Toggle> toggles;
+
+    public void UpdateToggles(){
+        // Despite the name, this stays true only when no toggle in the list is on.
+        bool isAnyToggleOn = true;
+
+        // Copies the second toggle's colours first, so the greyed normal colour below starts from
+        // that style; needs at least two toggles.
+        MinimalToggle.colors = toggles[1].colors;
+
+        foreach (Toggle toggle in toggles){
+            if (toggle.isOn){
+                isAnyToggleOn = false;
+            }
+        }
+        
+        if (isAnyToggleOn){
+            MinimalToggle.isOn = true;
+            ColorBlock turnedColorBlock = MinimalToggle.colors;
+            turnedColorBlock.normalColor = new Color(0.7843137f, 0.7843137f, 0.7843137f, 1f);
+            MinimalToggle.colors = turnedColorBlock;
+        }
+    }
+}
