@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using virtualis.Extensions;
 
 /// <summary>
 /// Scene-wide singleton for the hold-to-submit button. Holding it fills a gauge over

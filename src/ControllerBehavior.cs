@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using virtualis.Utilities.Controller;
 
 /// <summary>
 /// Per-controller logic. It tracks the nearest vertex or edge within detection range, draws a

@@ -1,5 +1,7 @@
 using UnityEngine;
 
+namespace Coordinates;
+
 /// <summary>
 /// Integer 3D grid position with value equality. It is a reference type, so copies must be made
 /// explicitly with the copy constructor.

@@ -5,9 +5,9 @@ using UnityEngine;
 /// <summary>
 /// Lexicographic order on x, then y, then z.
 /// </summary>
-public class CoordinatesComparer : IComparer<Coordinates>{
+public class CoordinatesComparer : IComparer<Coordinates.Coordinates>{
 
-	public int Compare(Coordinates v1, Coordinates v2)
+	public int Compare(Coordinates.Coordinates v1, Coordinates.Coordinates v2)
     {
         int x1 = v1.x;
         int x2 = v2.x;

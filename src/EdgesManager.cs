@@ -53,7 +53,7 @@ public class EdgesManager : MonoBehaviour
     /// Turns the controller's temporary tube into a permanent edge. Equal ends or a link refused by
     /// LinkManager create nothing, but the buffer is still emptied.
     /// </summary>
-    public void AddEdge(Coordinates source, Coordinates target, String controllerName, bool inCanvas) {
+    public void AddEdge(Coordinates.Coordinates source, Coordinates.Coordinates target, String controllerName, bool inCanvas) {
         if (source != target)
         {
             Link l = LinkManager.Instance.LinkVertices(source, target, inCanvas);

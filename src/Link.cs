@@ -11,15 +11,15 @@ public class Link : IEquatable<Link>
     /// <summary>
     /// Coordonnées d'un des sommets liés.
     /// </summary>
-    Coordinates source;
+    Coordinates.Coordinates source;
 
     /// <summary>
     /// Coordonnées du second.
     /// </summary>
-    Coordinates target;
+    Coordinates.Coordinates target;
 
 
-    public Link(Coordinates a, Coordinates b)
+    public Link(Coordinates.Coordinates a, Coordinates.Coordinates b)
     {
         setCoordinates(a, b);
     }
@@ -43,7 +43,7 @@ public class Link : IEquatable<Link>
     /// </summary>
     /// <param name="sourceCoordinates">Coordonnés d'un des sommets liés.</param>
     /// <param name="targetCoordinates">Coordonnés du second.</param>
-    private void setCoordinates(Coordinates sourceCoordinates, Coordinates targetCoordinates)
+    private void setCoordinates(Coordinates.Coordinates sourceCoordinates, Coordinates.Coordinates targetCoordinates)
     {
         // Endpoints are stored in a fixed order so that a link from A to B and one from B to A
         // compare, hash and print the same.
@@ -63,12 +63,12 @@ public class Link : IEquatable<Link>
     /// Unlike the constructor, this does not reorder endpoints, so source may end up after target
     /// and equal links may then compare unequal.
     /// </summary>
-    public void SetSource(Coordinates newSource)
+    public void SetSource(Coordinates.Coordinates newSource)
     {
         source = newSource; 
     }
 
-    public void SetTarget(Coordinates newTarget)
+    public void SetTarget(Coordinates.Coordinates newTarget)
     {
         target = newTarget;
     }
@@ -97,12 +97,12 @@ public class Link : IEquatable<Link>
         return new CoordinatesComparer().Compare(source, link.source) == 0 && new CoordinatesComparer().Compare(target, link.target) == 0; 
     }
 
-    public Coordinates GetSource()
+    public Coordinates.Coordinates GetSource()
     {
         return source;
     }
 
-    public Coordinates GetTarget()
+    public Coordinates.Coordinates GetTarget()
     {
         return target;   
     }
@@ -124,8 +124,8 @@ public class Link : IEquatable<Link>
 
         // Values are parsed as long and then cast to int, so out-of-range values wrap instead of
         // throwing.
-        Coordinates sourceOfLink = new Coordinates((int)long.Parse(sourceCoords[0]), (int)long.Parse(sourceCoords[1]), (int)long.Parse(sourceCoords[2]));
-        Coordinates targetOfLink = new Coordinates((int)long.Parse(targetCoords[0]), (int)long.Parse(targetCoords[1]), (int)long.Parse(targetCoords[2]));
+        Coordinates.Coordinates sourceOfLink = new Coordinates.Coordinates((int)long.Parse(sourceCoords[0]), (int)long.Parse(sourceCoords[1]), (int)long.Parse(sourceCoords[2]));
+        Coordinates.Coordinates targetOfLink = new Coordinates.Coordinates((int)long.Parse(targetCoords[0]), (int)long.Parse(targetCoords[1]), (int)long.Parse(targetCoords[2]));
 
         Link newLink = new Link(sourceOfLink, targetOfLink);
         return newLink;

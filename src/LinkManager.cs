@@ -45,7 +45,7 @@ public class LinkManager : MonoBehaviour
     /// <param name="vertexB">Coordonnées du second sommet.</param>
     /// <param name="isCanvasLink">Vrai si le lien est à créer dans le canvas.</param>
     /// <returns>Le lien nouvellement créé.</returns>
-    public Link LinkVertices(Coordinates vertexA, Coordinates vertexB, bool isCanvasLink)
+    public Link LinkVertices(Coordinates.Coordinates vertexA, Coordinates.Coordinates vertexB, bool isCanvasLink)
     {
         // Duplicates are rejected by LinkComparer, so a link given with its endpoints reversed
         // counts as already present.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using VirtualisDevelopment.Parameters;
-using Valve.VR.Extras;
 using Valve.VR;
 
 /// <summary>

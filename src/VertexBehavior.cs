@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class VertexBehavior : MonoBehaviour
 {
-    private Coordinates coordinate;
+    private Coordinates.Coordinates coordinate;
     [SerializeField]
     private bool feedbackDone;
     private bool isCanvasVertex;
@@ -104,7 +104,7 @@ public class VertexBehavior : MonoBehaviour
     /// Set the vertex's coordinates.
     /// </summary>
     /// <param name="coord">The vertex's coordinate.</param>
-    public void SetCoordinates(Coordinates coord)
+    public void SetCoordinates(Coordinates.Coordinates coord)
     {
         coordinate = coord;
     }
@@ -113,7 +113,7 @@ public class VertexBehavior : MonoBehaviour
     /// Get the vertex's coordinates.
     /// </summary>
     /// <returns>The vertex's coordinates.</returns>
-    public Coordinates GetCoordinates()
+    public Coordinates.Coordinates GetCoordinates()
     {
         return coordinate;
     }
