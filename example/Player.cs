@@ -20,6 +20,7 @@ public class Player
 {
     string parametersFile;
     int parametersDueAfterFrame = -1;
+    bool sceneLoaded;
 
     /// <summary>Options: --scene NAME, --autostart [MS], --gpv3 FILE, --language NAME.</summary>
     public void Start(params string[] options)
@@ -44,7 +45,11 @@ public class Player
         }
         Scenes.Register();
         // The platform sends its parameters once the Exercise scene has run its first frame.
-        EngineHost.SceneLoaded += name => parametersDueAfterFrame = name == "Exercise" && parametersFile != null ? Time.frameCount + 1 : -1;
+        EngineHost.SceneLoaded += name =>
+        {
+            sceneLoaded = true;
+            parametersDueAfterFrame = name == "Exercise" && parametersFile != null ? Time.frameCount + 1 : -1;
+        };
         EngineHost.LoadScene(scene);
     }
 
@@ -78,7 +83,8 @@ public class Player
                     EngineHost.ReleaseKey(key);
                     return;
                 case "show":
-                    Console.WriteLine(Show(Object(string.Join(" ", words.Skip(1)))));
+                    string name = string.Join(" ", words.Skip(1));
+                    Console.WriteLine(name == "RenderSettings" ? "RenderSettings skybox=" + Format(RenderSettings.skybox) : Show(Object(name)));
                     return;
             }
             Apply(words);
@@ -153,9 +159,16 @@ public class Player
         }
     }
 
+    /// <summary>A frame; a scene loaded at its end also runs its first frame before the next command.</summary>
     void Frame()
     {
+        sceneLoaded = false;
         EngineHost.RunFrame();
+        if (sceneLoaded && !HasQuit)
+        {
+            Frame();
+            return;
+        }
         if (parametersDueAfterFrame >= 0 && Time.frameCount >= parametersDueAfterFrame && !HasQuit)
         {
             parametersDueAfterFrame = -1;

@@ -161,13 +161,12 @@ public class ExerciceManager : MonoBehaviour
     public void RotateCanvas(int[] rotations)
     {
         // In each axis, a value of 1 means a mirror on that axis and larger values are degrees of
-        // rotation. Each mirror replaces the whole scale, so only the last mirror applied takes
-        // effect.
+        // rotation. Each mirror flips its axis of the current scale.
         if (rotations[0] > 0)
         {
             if (rotations[0] == 1)
             {
-                MatricesManager.CanvasMatrix.transform.localScale = new Vector3(-1, 1, 1);
+                MatricesManager.CanvasMatrix.transform.localScale = Vector3.Scale(MatricesManager.CanvasMatrix.transform.localScale, new Vector3(-1, 1, 1));
             }
             else
             {
@@ -179,7 +178,7 @@ public class ExerciceManager : MonoBehaviour
         {
             if (rotations[1] == 1)
             {
-                MatricesManager.CanvasMatrix.transform.localScale = new Vector3(1, -1, 1);
+                MatricesManager.CanvasMatrix.transform.localScale = Vector3.Scale(MatricesManager.CanvasMatrix.transform.localScale, new Vector3(1, -1, 1));
             }
             else
             {
@@ -190,7 +189,7 @@ public class ExerciceManager : MonoBehaviour
         {
             if (rotations[2] == 1)
             {
-                MatricesManager.CanvasMatrix.transform.localScale = new Vector3(1, 1, -1);
+                MatricesManager.CanvasMatrix.transform.localScale = Vector3.Scale(MatricesManager.CanvasMatrix.transform.localScale, new Vector3(1, 1, -1));
             }
             else
             {

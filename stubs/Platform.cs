@@ -51,7 +51,7 @@ namespace Virtualis
             PatientManager.Communication.OnInitialization = new UnityEvent();
         }
 
-        internal static string Show(object value) => Convert.ToString(value, CultureInfo.InvariantCulture);
+        internal static string Show(object value) => value is float f ? f.ToString("0.####", CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture);
     }
 }
 
