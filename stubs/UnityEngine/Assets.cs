@@ -12,10 +12,7 @@ namespace UnityEngine
 
         public Material(string name) { this.name = name; }
 
-        public Material(Material source) : this(source.name) { foreach (var f in source.floats) floats[f.Key] = f.Value; }
-
         public void SetFloat(int nameID, float value) => floats[nameID] = value;
-        public void SetFloat(string propertyName, float value) => SetFloat(Shader.PropertyToID(propertyName), value);
         public float GetFloat(int nameID) => floats.TryGetValue(nameID, out float v) ? v : 0;
         public float GetFloat(string propertyName) => GetFloat(Shader.PropertyToID(propertyName));
 

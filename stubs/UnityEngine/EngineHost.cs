@@ -41,7 +41,7 @@ namespace UnityEngine
         static bool building, inFrame, inEndOfFrame, quitRequested;
 
         /// <summary>The fixed frame step in seconds (1/64 s).</summary>
-        public static float FrameStep { get; set; } = 1f / 64f;
+        public static float FrameStep { get; } = 1f / 64f;
 
         public static string StreamingAssetsPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
@@ -342,8 +342,6 @@ namespace UnityEngine
             c.routine.stopped = true;
             routines.Remove(c.routine);
         }
-
-        internal static void StopCoroutines(MonoBehaviour owner) => routines.RemoveAll(r => r.owner == (object)owner && (r.stopped = true));
 
         /// <summary>Coroutines stop when their object is deactivated.</summary>
         internal static void StopInactiveCoroutines() => routines.RemoveAll(r => !r.owner.gameObject.activeInHierarchy && (r.stopped = true));

@@ -143,8 +143,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -153,8 +151,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-
-        public GameObject gameObject => this;
 
         public bool activeSelf => activeSelfFlag;
 
@@ -176,8 +172,6 @@ namespace UnityEngine
                 EngineHost.StopInactiveCoroutines();
             }
         }
-
-        public bool CompareTag(string value) => tag == value;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -206,8 +200,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-        public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
-
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
         /// <summary>Finds an active object by name, or by path ("Parent/Child").</summary>
@@ -227,12 +219,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
-
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-
-        public bool CompareTag(string value) => gameObject.CompareTag(value);
-
         internal bool awoken;
         internal bool started;
     }
@@ -251,8 +237,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
 
         public void StopCoroutine(Coroutine routine) => EngineHost.StopCoroutine(routine);
-
-        public void StopAllCoroutines() => EngineHost.StopCoroutines(this);
 
         public static void print(object message) => Debug.Log(message);
     }

@@ -27,8 +27,6 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> pressedThisFrame = new HashSet<KeyCode>();
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
-        public static bool GetKey(string name) => held.Contains(KeyFromName(name));
-        public static bool GetKeyDown(KeyCode key) => pressedThisFrame.Contains(key);
         public static bool GetKeyDown(string name) => pressedThisFrame.Contains(KeyFromName(name));
 
         /// <summary>The engine's key names ("space", "c", "up") or KeyCode names ("UpArrow").</summary>
@@ -53,7 +51,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogException(Exception exception) => Console.WriteLine("Exception: " + (exception.InnerException ?? exception));
     }
