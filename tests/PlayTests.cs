@@ -14,9 +14,6 @@ public class PlayTests
         return player;
     }
 
-    static void Draw(Player player, string source, string target) => player.Run(
-        "point right CanvasMatrix/" + source, "trigger right down", "point right CanvasMatrix/" + target, "trigger right up");
-
     static string Canvas() => string.Join(" ", LinkManager.Instance.GetLinks(true).Select(l => l.ToString()));
 
     static Coordinates.Coordinates C(int x, int y, int z) => new Coordinates.Coordinates(x, y, z);
@@ -27,8 +24,6 @@ public class PlayTests
         EngineHost.SceneObjects.Where(o => o.name.StartsWith("Ghost") && o.GetComponent<TubeRenderer>() != null).ToList();
 
     static bool Active(string path) => Session.Object(path).activeSelf;
-
-    static int Transformations() => Session.Output.Split('\n').Count(l => l.StartsWith("transformation : "));
 
     static string Point(Vector3 p) => "point right " + string.Join(" ", new[] { p.x, p.y, p.z }.Select(v => v.ToString(CultureInfo.InvariantCulture)));
 
@@ -56,7 +51,7 @@ public class PlayTests
     public void PointingAtAnEdgeSelectsItAndTheTriggerDeletesIt()
     {
         Player player = Playing();
-        Draw(player, "0;0;0", "0;0;1");
+        player.Draw("0;0;0", "0;0;1");
         GameObject edge = EdgesManager.Instance.GetEdges(true)[0];
         player.Run(Point((At("0;0;0") + At("0;0;1")) / 2));
         Assert.Equal("EdgeSelected", edge.GetComponent<Renderer>().material.name);
@@ -72,9 +67,9 @@ public class PlayTests
         Player player = Playing();
         foreach (Link link in Model())
         {
-            Draw(player, link.GetSource().ToString(), link.GetTarget().ToString());
+            player.Draw(link.GetSource().ToString(), link.GetTarget().ToString());
         }
-        int before = Transformations();
+        int before = Session.Transformations().Length;
         player.Run("point right TriggerSphere", "wait 1");
         Assert.InRange(Session.Get<Image>("Buzzer/LoadingWidget").fillAmount, 0.4f, 0.6f);
         Assert.Equal("", Session.Get<Text>("Score").text);
@@ -83,9 +78,9 @@ public class PlayTests
         Assert.Equal("1/1", Session.Get<Text>("Score").text);
         Assert.Equal("1/1", Session.Get<Text>("UIScore").text);
         Assert.InRange(double.Parse(Session.Get<Text>("AverageTime").text), 2, 3);
-        Assert.Equal(before, Transformations());
+        Assert.Equal(before, Session.Transformations().Length);
         player.Run("wait 2");
-        Assert.Equal(before + 1, Transformations());
+        Assert.Equal(before + 1, Session.Transformations().Length);
         Assert.False(Active("OvniHologram/SmilingFace") || Active("BuzzerHologram/SmilingFace"));
     }
 
@@ -94,17 +89,17 @@ public class PlayTests
     {
         Player player = Playing();
         Assert.True(Model().Count > 1);
-        Draw(player, "0;0;0", "0;0;1");
-        int before = Transformations();
+        player.Draw("0;0;0", "0;0;1");
+        int before = Session.Transformations().Length;
         player.Run("point right TriggerSphere", "wait 3", "point right 0.6 0.9 0.15");
         Assert.True(Active("OvniHologram/NeutralFace") && Active("BuzzerHologram/NeutralFace"));
         Assert.Equal("0/1", Session.Get<Text>("Score").text);
         Assert.False(Session.Get<Toggle>("GhostToggle").isOn);
         Assert.Equal(Model().Count, Ghosts().Count);
         player.Run("wait 3");
-        Assert.Equal(before, Transformations());
+        Assert.Equal(before, Session.Transformations().Length);
         player.Run("point right TriggerSphere", "point right 0.6 0.9 0.15");
-        Assert.Equal(before + 1, Transformations());
+        Assert.Equal(before + 1, Session.Transformations().Length);
         Assert.Empty(Ghosts());
         Assert.False(Active("BuzzerHologram/NeutralFace"));
     }
@@ -130,11 +125,11 @@ public class PlayTests
     public void DragGivesUnitLinksAndNoLinkWithoutAnotherVertex()
     {
         Player player = Playing();
-        Draw(player, "0;0;0", "0;0;2");
+        player.Draw("0;0;0", "0;0;2");
         Assert.Equal("0;0;0-0;0;1 0;0;1-0;0;2", Canvas());
         Assert.Equal(2, EdgesManager.Instance.GetEdges(true).Count);
         player.Run("point right CanvasMatrix/1;1;1", "trigger right down", "point right 0.6 0.9 0.15", "trigger right up");
-        Draw(player, "1;1;1", "1;1;1");
+        player.Draw("1;1;1", "1;1;1");
         Assert.Equal("0;0;0-0;0;1 0;0;1-0;0;2", Canvas());
         Assert.Equal(2, EdgesManager.Instance.GetEdges(true).Count);
         Assert.Null(Session.Object("TempEdgeRight"));
@@ -145,7 +140,7 @@ public class PlayTests
     {
         Player player = Playing();
         player.Run("key space");
-        Draw(player, "0;0;0", "0;0;1");
+        player.Draw("0;0;0", "0;0;1");
         Assert.Equal("", Canvas());
         Assert.Null(Session.Object("TempEdgeRight"));
         player.Run("key space", "point right CanvasMatrix/0;0;0", "trigger right down", "key space", "point right CanvasMatrix/0;0;1", "trigger right up");
@@ -180,7 +175,7 @@ public class PlayTests
         Assert.NotNull(shift);
         foreach (Link link in Model())
         {
-            Draw(player, (link.GetSource() + shift).ToString(), (link.GetTarget() + shift).ToString());
+            player.Draw((link.GetSource() + shift).ToString(), (link.GetTarget() + shift).ToString());
         }
         Assert.NotEqual(string.Join(" ", Model().Select(l => l.ToString())), Canvas());
         player.Run("point right TriggerSphere", "wait 3");

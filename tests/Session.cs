@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -48,6 +49,14 @@ public static class Session
             player.Run(command);
         }
     }
+
+    /// <summary>Each "transformation : x,y,z" line printed so far, as "x,y,z".</summary>
+    public static string[] Transformations() =>
+        Output.Split('\n').Where(l => l.StartsWith("transformation : ")).Select(l => l.Substring(17).Trim()).ToArray();
+
+    /// <summary>Drags the right controller from one canvas vertex to another.</summary>
+    public static void Draw(this Player player, string source, string target) => player.Run(
+        "point right CanvasMatrix/" + source, "trigger right down", "point right CanvasMatrix/" + target, "trigger right up");
 
     public static GameObject Object(string path) => EngineHost.Find(path, true);
 

@@ -11,15 +11,12 @@ public class SettingsTests
 {
     static Color Highlighted => new Color(0, 0.9f, 0.9f);
 
-    static string[] Transformations() => Session.Output.Split('\n')
-        .Where(l => l.StartsWith("transformation : ")).Select(l => l.Substring(17).Trim()).ToArray();
-
     static int[][] Sample(params string[] clicks)
     {
         Player player = Session.Exercise();
         player.Run(clicks);
         player.Run("click StartButton", "click SkipButton", "click SkipButton", "click SkipButton", "click SkipButton");
-        return Transformations().Select(t => t.Split(',').Select(int.Parse).ToArray()).ToArray();
+        return Session.Transformations().Select(t => t.Split(',').Select(int.Parse).ToArray()).ToArray();
     }
 
     static bool On(string toggle) => Session.Get<Toggle>(toggle).isOn;
@@ -62,11 +59,11 @@ public class SettingsTests
         {
             Assert.Contains("[GPv3] send parameter " + sent, Session.Output);
         }
-        int before = Transformations().Length;
+        int before = Session.Transformations().Length;
         player.Run("click SkipButton");
         Assert.False(Session.Object("Warning").activeSelf);
         player.Run("click SkipButton", "click SkipButton");
-        Assert.Equal(new[] { "1,1,0", "1,1,0", "1,1,0" }, Transformations().Skip(before));
+        Assert.Equal(new[] { "1,1,0", "1,1,0", "1,1,0" }, Session.Transformations().Skip(before));
         Assert.Contains(Variables.Instance.GetLoadedShapeName(), ShapeParser.Instance.GetNameList("medium"));
 
         player.Run("click HardPreset", "click SkipButton");
@@ -100,7 +97,7 @@ public class SettingsTests
     {
         Player player = Session.Exercise();
         player.Run("click RotationToggle", "click StartButton");
-        Assert.Contains(Transformations().Last(), new[] { "1,0,0", "0,1,0" });
+        Assert.Contains(Session.Transformations().Last(), new[] { "1,0,0", "0,1,0" });
         Assert.True(Handedness() < 0);
         Vector3[] before = Layout("CanvasMatrix");
         player.Run("set MatrixSizeSlider 60");
@@ -136,7 +133,7 @@ public class SettingsTests
         player.Run("click SkipButton", "click SkipButton", "click SkipButton");
         Assert.Contains(Variables.Instance.GetLoadedShapeName(), ShapeParser.Instance.GetNameList("hard"));
         Assert.True(Ghost.Instance.IsOn());
-        Assert.All(Transformations(), t => Assert.True(t == "1,1,0" || !t.Split(',').Contains("1") && t != "0,0,0", t));
+        Assert.All(Session.Transformations(), t => Assert.True(t == "1,1,0" || !t.Split(',').Contains("1") && t != "0,0,0", t));
         player.Run("wait 60");
         Assert.True(player.HasQuit);
         string results = "[GPv3] send results exercicesDoneRight = 0, totalExercicesDone = 0, averageTime = 0";

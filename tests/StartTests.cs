@@ -16,8 +16,7 @@ public class StartTests
 
     static string ModelLinks() => Links(LinkManager.Instance.GetLinks(false).Select(l => l.ToString()));
 
-    static int[] LastTransformation() =>
-        Session.Output.Split('\n').Last(l => l.StartsWith("transformation : ")).Substring(17).Split(',').Select(int.Parse).ToArray();
+    static int[] LastTransformation() => Session.Transformations().Last().Split(',').Select(int.Parse).ToArray();
 
     static string Countdown => Session.Get<Text>("Countdown").text;
 
@@ -25,9 +24,6 @@ public class StartTests
     {
         for (int i = 0; i < count; i++) player.Run("wait 0.015625");
     }
-
-    static void Draw(Player player, string from, string to) =>
-        player.Run("point right CanvasMatrix/" + from, "trigger right down", "point right CanvasMatrix/" + to, "trigger right up");
 
     [Fact]
     public void MenuStartsTheExerciseWithDefaultsAndQuitEnds()
@@ -136,7 +132,7 @@ public class StartTests
     {
         Player player = Session.Exercise();
         player.Run("click StartButton");
-        Draw(player, "0;0;0", "0;0;1");
+        player.Draw("0;0;0", "0;0;1");
         player.Run("key space");
         Assert.True(Session.Object("PausedPanel").activeSelf);
         Assert.False(Session.Object("PauseButton").activeSelf);
@@ -145,13 +141,13 @@ public class StartTests
         Assert.Equal(frozen, Countdown);
         Image loading = Session.Get<Image>("LoadingWidget");
         Assert.Equal(0f, loading.fillAmount);
-        Draw(player, "1;1;1", "1;1;2");
+        player.Draw("1;1;1", "1;1;2");
         Assert.Single(LinkManager.Instance.GetLinks(true));
 
         player.Run("click ResumeButton");
         Assert.False(Session.Object("PausedPanel").activeSelf);
         Assert.True(Session.Object("PauseButton").activeSelf);
-        Draw(player, "1;1;1", "1;1;2");
+        player.Draw("1;1;1", "1;1;2");
         Assert.Equal(2, LinkManager.Instance.GetLinks(true).Count);
         player.Run("point right TriggerSphere", "wait 1.5");
         Assert.NotEqual(frozen, Countdown);

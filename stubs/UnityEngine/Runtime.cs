@@ -2,7 +2,6 @@
 // Application, RenderSettings, Shader, JsonUtility, Gizmos, coroutine yields and attributes.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 
