@@ -116,8 +116,8 @@ public class ExerciceManager : MonoBehaviour
         
         bool exceptionFound = true;
 
-        // Redraws while the shape was last asked with this same rotation string. If every shape
-        // allows only one configuration, this loop never ends.
+        // Redraws while the shape was last asked with this same rotation string. When the options
+        // allow only one configuration and every shape was last asked in it, the repeat is kept.
         while (exceptionFound)
         {
             if (PreviousConfiguerationAsked.ContainsKey(shapeName))
@@ -126,6 +126,11 @@ public class ExerciceManager : MonoBehaviour
                 {
                     exceptionFound = false;
                     PreviousConfiguerationAsked[shapeName] = RotationArrayToString(rotation);
+                }
+                else if (!rotationOptions["SingleRotation"] && !rotationOptions["MultipleRotations"] && !rotationOptions["SingleMirror"]
+                    && ShapeParser.Instance.GetNameList(shapeDifficulty).TrueForAll(name => PreviousConfiguerationAsked.ContainsKey(name) && PreviousConfiguerationAsked[name].Equals(RotationArrayToString(rotation))))
+                {
+                    exceptionFound = false;
                 }
                 else
                 {

@@ -272,7 +272,7 @@ public class Matrix : MonoBehaviour
             InitializeMatrix();
             return;
         }
-        else if (gridSize != MatricesManager.Instance.gridSize)
+        else
         {
             if (!isCanvas)
             {

@@ -114,6 +114,17 @@ public class SettingsTests
     }
 
     [Fact]
+    public void SmallerGridSizeShrinksTheModelToItsShareBesideTheCanvas()
+    {
+        Player player = Session.Exercise();
+        player.Run("set MatrixSizeSlider 60", "set MatrixSizeSlider 30");
+        float model = 0.3f * MatricesManager.Instance.GetModelSizePercentage();
+        Assert.Equal(0.15f, Vector3.Distance(Pos("CanvasMatrix/0;0;0"), Pos("CanvasMatrix/0;0;1")), 4);
+        Assert.Equal(model / 2, Vector3.Distance(Pos("ModelMatrix/0;0;0"), Pos("ModelMatrix/0;0;1")), 4);
+        Assert.Equal(Pos("CanvasMatrix").x - model * 2 - 0.1f, Pos("ModelMatrix").x, 4);
+    }
+
+    [Fact]
     public void PlatformParametersAreShownAndUsedAndResultsSentAtEndAndOnQuit()
     {
         string file = ParamsFile("{\"difficulty\": 2, \"duplication\": false, \"mirror\": false, \"rotation\": true, \"multipleMirrors\": true, \"multipleRotations\": true, "

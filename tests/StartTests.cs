@@ -176,6 +176,25 @@ public class StartTests
     }
 
     [Fact]
+    public void SingleConfigurationAsksEachShapeOnceThenKeepsLoadingPastThem()
+    {
+        Player player = Session.Exercise();
+        player.Run("click VeryEasyPreset", "click StartButton");
+        var names = new List<string> { Variables.Instance.GetLoadedShapeName() };
+        bool loaded = System.Threading.Tasks.Task.Run(() =>
+        {
+            for (int i = 0; i < 7; i++)
+            {
+                player.Run("click SkipButton");
+                names.Add(Variables.Instance.GetLoadedShapeName());
+            }
+        }).Wait(10000);
+        Assert.True(loaded, "the exercise after the last shape never loaded");
+        Assert.Equal(8, Session.Transformations().Count(t => t == "0,0,0"));
+        Assert.Equal(5, names.Take(5).Distinct().Count());
+    }
+
+    [Fact]
     public void SessionEndsAfterItsDurationSendsResultsAndQuits()
     {
         Player player = Session.Exercise();
