@@ -106,7 +106,8 @@ public class ControllerBehavior : MonoBehaviour
                     ClearClosestVertex();
                 }
 
-                SetClosestVertex(new_closestVertex);
+                // Its feedback and pulse wait until it wins over the edges below.
+                closestVertex = new_closestVertex;
             }
             else
             {
@@ -146,10 +147,14 @@ public class ControllerBehavior : MonoBehaviour
             }
 
             // The two distances are squared values from the search routines, and infinity when
-            // nothing was found. The rounding and 0.01 margin are applied to those squared values.
-            if (distanceVertex <= Math.Round(distanceEdge, 3) + 0.01f)
+            // nothing was found. The rounding and 0.01 margin are applied to their square roots.
+            if (Math.Sqrt(distanceVertex) <= Math.Round(Math.Sqrt(distanceEdge), 3) + 0.01f)
             {
                 ClearClosestEdge();
+                if (closestVertex != null)
+                {
+                    SetClosestVertex(closestVertex);
+                }
             }
             else
             {

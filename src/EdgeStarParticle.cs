@@ -31,16 +31,15 @@ public class EdgeStarParticle : MonoBehaviour
         Star = transform.Find("Star");
 
         // Determine a direction vector perpendicular to the tube
-        Vector3 direction = source - target;
+        Vector3 direction = (source - target).normalized;
 
         Vector3 perpendicularDirection;
         // Crossing with an axis almost parallel to the tube gives a near-zero vector, so the axis
-        // used is switched. Direction is not normalised, so the 0.9 bound assumes a roughly
-        // unit-length tube.
+        // used is switched.
         if (Mathf.Abs(Vector3.Dot(direction, Vector3.up)) > 0.9f) {
-            perpendicularDirection = Vector3.Cross(direction, Vector3.up);
-        } else if (Mathf.Abs(Vector3.Dot(direction, Vector3.right)) > 0.9f) {
-            perpendicularDirection = Vector3.Cross(direction, Vector3.right);
+            perpendicularDirection = Vector3.Cross(direction, Vector3.right).normalized;
+        } else if (Mathf.Abs(Vector3.Dot(direction, Vector3.forward)) > 0.9f) {
+            perpendicularDirection = Vector3.Cross(direction, Vector3.up).normalized;
         } else {
             perpendicularDirection = Vector3.Cross(direction, Vector3.forward).normalized;
         }

@@ -123,9 +123,8 @@ public class EdgesManager : MonoBehaviour
             }
         }
 
-        // With null only the controller-less buffer is cleared; the left and right buffers were
-        // destroyed above.
-        EmptyBuffer(null);
+        // The controller's own buffer is emptied, whether or not a link was made.
+        EmptyBuffer(controllerName);
     }
 
     public List<GameObject> GetEdges(bool inCanvas) {

@@ -29,6 +29,18 @@ public class HologramVisualTilting : MonoBehaviour
     private Coroutine currentCoroutine;
 
     /// <summary>
+    /// The tilt that the loop is running, stopped with the loop.
+    /// </summary>
+    private Coroutine tiltCoroutine;
+
+    /// <summary>
+    /// The front object that the last increase tinted, until the decrease that follows it.
+    /// </summary>
+    private Component tiltedObject;
+
+    private Coroutine deactivationCoroutine;
+
+    /// <summary>
     /// Called by Unity on object initialization
     /// </summary>
     private void Start()
@@ -36,7 +48,12 @@ public class HologramVisualTilting : MonoBehaviour
         displayedText.color = defaultTextColor;
         Background.color = defaultBackgroundColor;
 
-        currentCoroutine = StartCoroutine(HologramTiltingAnimation());
+        // ChangeDisplayedText may already have started the loop on the frame that activated the
+        // hologram; a second loop would never be stopped.
+        if (currentCoroutine == null)
+        {
+            currentCoroutine = StartCoroutine(HologramTiltingAnimation());
+        }
     }
 
     /// <summary>
@@ -45,14 +62,23 @@ public class HologramVisualTilting : MonoBehaviour
     /// <param name="textHolder">GameObject that holds the number to display</param>
     public void ChangeDisplayedText(GameObject textHolder)
     {
+        // A tilt stopped half-way gets the decrease that it still owes.
+        if (tiltedObject != null)
+        {
+            DecreaseSaturationFrontObject();
+        }
         displayedText.color = defaultTextColor;
         Background.color = defaultBackgroundColor;
 
-        // The old loop is stopped before a new one starts; without this, two loops would tilt the
-        // colours at the same time.
+        // The old loop and its tilt are stopped before a new one starts; without this, two loops
+        // would tilt the colours at the same time.
         if (currentCoroutine != null)
         {
             StopCoroutine(currentCoroutine);
+        }
+        if (tiltCoroutine != null)
+        {
+            StopCoroutine(tiltCoroutine);
         }
 
         displayedText = textHolder.GetComponent<Text>();
@@ -73,7 +99,7 @@ public class HologramVisualTilting : MonoBehaviour
             // Tilts occur after a random pause of 0 to 3 seconds and repeat forever while the
             // object is active.
             yield return StartCoroutine(CoroutineManager.Instance.WaitFor(UnityEngine.Random.Range(0f, 3f)));
-            yield return StartCoroutine(TiltingAnimation(0.2f));
+            yield return tiltCoroutine = StartCoroutine(TiltingAnimation(0.2f));
         }
     }
 
@@ -95,7 +121,17 @@ public class HologramVisualTilting : MonoBehaviour
         // The hologram grows from zero width along x, keeping its y and z scale.
         Vector3 startingScale = new Vector3(0, hologramDefaultScale.y, hologramDefaultScale.z);
 
+        if (deactivationCoroutine != null)
+        {
+            StopCoroutine(deactivationCoroutine);
+        }
+
         gameObject.SetActive(true);
+        // Disabling stopped the tilting loop; if it had been started, it is started again here.
+        if (currentCoroutine != null)
+        {
+            ChangeDisplayedText(displayedText.gameObject);
+        }
         StartCoroutine(HologramActivationAnimation(0.5f, startingScale));
     }
 
@@ -104,7 +140,11 @@ public class HologramVisualTilting : MonoBehaviour
     /// </summary>
     public void Deactivate()
     {
-        StartCoroutine(HologramDeactivationAnimation(0.5f, () =>
+        if(hologramDefaultScale == Vector3.zero)
+        {
+            hologramDefaultScale = transform.localScale;
+        }
+        deactivationCoroutine = StartCoroutine(HologramDeactivationAnimation(0.5f, () =>
         {
             gameObject.SetActive(false);
         }));
@@ -164,7 +204,7 @@ public class HologramVisualTilting : MonoBehaviour
     private IEnumerator TiltingAnimation(float duration)
     {
         // Colour steps come in matched pairs of plus and minus tilting, so they cancel out unless
-        // Color clamping or a change of the target object breaks the balance.
+        // Color clamping breaks the balance.
         Background.color = new Color(Background.color.r + tilting, Background.color.g + tilting, Background.color.b + tilting, Background.color.a + tilting);
         IncreaseSaturationFrontObject();
         //wait
@@ -204,14 +244,17 @@ public class HologramVisualTilting : MonoBehaviour
         if (displayedText.isActiveAndEnabled)
         {
             displayedText.color = new Color(displayedText.color.r + tilting, displayedText.color.g + tilting, displayedText.color.b + tilting, displayedText.color.a + tilting);
+            tiltedObject = displayedText;
         }
         else if(smilingFace.gameObject.activeInHierarchy)
         {
             smilingFace.color = new Color(smilingFace.color.r + tilting, smilingFace.color.g + tilting, smilingFace.color.b + tilting, smilingFace.color.a + tilting);
+            tiltedObject = smilingFace;
         }
         else
         {
             neutralFace.color = new Color(neutralFace.color.r + tilting, neutralFace.color.g + tilting, neutralFace.color.b + tilting, neutralFace.color.a + tilting);
+            tiltedObject = neutralFace;
         }
     }
 
@@ -220,11 +263,12 @@ public class HologramVisualTilting : MonoBehaviour
     /// </summary>
     public void DecreaseSaturationFrontObject()
     {
-        if (displayedText.isActiveAndEnabled)
+        // The object that the increase tinted is untinted, even if another one is in front now.
+        if (tiltedObject == displayedText)
         {
             displayedText.color = new Color(displayedText.color.r - tilting, displayedText.color.g - tilting, displayedText.color.b - tilting, displayedText.color.a - tilting);
         }
-        else if (smilingFace.gameObject.activeInHierarchy)
+        else if (tiltedObject == smilingFace)
         {
             smilingFace.color = new Color(smilingFace.color.r - tilting, smilingFace.color.g - tilting, smilingFace.color.b - tilting, smilingFace.color.a - tilting);
         }
@@ -232,6 +276,7 @@ public class HologramVisualTilting : MonoBehaviour
         {
             neutralFace.color = new Color(neutralFace.color.r - tilting, neutralFace.color.g - tilting, neutralFace.color.b - tilting, neutralFace.color.a - tilting);
         }
+        tiltedObject = null;
     }
 
     /// <summary>

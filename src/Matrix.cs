@@ -69,14 +69,13 @@ public class Matrix : MonoBehaviour
         {
             VerticesManager.Instance.SetDefaultModelScale(new Vector3(scaleFactor, scaleFactor, scaleFactor));
         }
-        if (vertexAmountPerDimension == 0)
+        if (vertexAmountPerDimension <= 1)
         {
             step = 0;
         }
         else
         {
-            // Spacing between neighbours; with grid size 1 and 3 per side the step is 0.5. A count
-            // of 1 divides by zero and gives an infinite step.
+            // Spacing between neighbours; with grid size 1 and 3 per side the step is 0.5.
             step = (gridSize / (vertexAmountPerDimension - 1));
         }
 
@@ -107,7 +106,7 @@ public class Matrix : MonoBehaviour
     }
 
     public float GetStep(){
-        if (vertexAmountPerDimension!=0){
+        if (vertexAmountPerDimension>1){
             return (gridSize / (vertexAmountPerDimension - 1));
         }
         else{
@@ -304,7 +303,7 @@ public class Matrix : MonoBehaviour
             VerticesManager.Instance.SetDefaultModelScale(new Vector3(scaleFactor, scaleFactor, scaleFactor));
         }
 
-        if (vertexAmountPerDimension == 0)
+        if (vertexAmountPerDimension <= 1)
         {
             step = 0;
         }

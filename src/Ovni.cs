@@ -38,10 +38,9 @@ public class Ovni : MonoBehaviour
         LowermostLocation = transform.position;
         // The bob lasts distance / FloatingSpeed, 0.005 / 0.0025 = 2 seconds each way.
         distance = Vector3.Distance(LowermostLocation, UppermostLocation);
-        // These read the quaternion components, not Euler angles, so the tilt is about ±1.02
-        // degrees around z near an unrotated pose.
-        TiltedLeft = Quaternion.Euler(transform.rotation.x, transform.rotation.y, transform.rotation.z - 1.02f);
-        TiltedRight = Quaternion.Euler(transform.rotation.x, transform.rotation.y, transform.rotation.z + 1.02f);
+        // The tilt is ±1.02 degrees around z from the starting rotation.
+        TiltedLeft = Quaternion.Euler(transform.rotation.eulerAngles.x, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z - 1.02f);
+        TiltedRight = Quaternion.Euler(transform.rotation.eulerAngles.x, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z + 1.02f);
         StartCoroutine(FloatingAnimation());
     }
 

@@ -29,7 +29,7 @@ public class PatientManager_AutoStart_Exercice : MonoBehaviour
 
         _skipMainMenu = CommandLineArgs.Contains("autostart");
 
-        if(startButton.gameObject != null)
+        if(startButton != null)
         {
             startButton.onClick.AddListener(()=>
             {

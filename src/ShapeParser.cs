@@ -82,7 +82,7 @@ public class ShapeParser : MonoBehaviour
 
     public void LoadFile(string filename)
     {
-        loadedShapes = File.ReadAllText(filename);
+        loadedShapes = File.Exists(filename) ? File.ReadAllText(filename) : null;
     }
 
     /// <summary>
@@ -134,10 +134,13 @@ public class ShapeParser : MonoBehaviour
             MatricesManager.ModelMatrix.DefaultFeedback(true);
             MatricesManager.CanvasMatrix.DefaultFeedback(true);
 
-            // Marks the first link's source on both grids as the starting vertex; this needs at
-            // least one link.
-            MatricesManager.ModelMatrix.GetSceneVertices()[MatricesManager.ModelMatrix.CoordToIndice(Link.StringToLink(linksToDraw.links[0]).GetSource())].GetComponent<VertexBehavior>().Mark();
-            MatricesManager.CanvasMatrix.GetSceneVertices()[MatricesManager.CanvasMatrix.CoordToIndice(Link.StringToLink(linksToDraw.links[0]).GetSource())].GetComponent<VertexBehavior>().Mark();
+            // Marks the first link's source on both grids as the starting vertex; a shape saved
+            // with no link has none.
+            if (linksToDraw.links.Length > 0)
+            {
+                MatricesManager.ModelMatrix.GetSceneVertices()[MatricesManager.ModelMatrix.CoordToIndice(Link.StringToLink(linksToDraw.links[0]).GetSource())].GetComponent<VertexBehavior>().Mark();
+                MatricesManager.CanvasMatrix.GetSceneVertices()[MatricesManager.CanvasMatrix.CoordToIndice(Link.StringToLink(linksToDraw.links[0]).GetSource())].GetComponent<VertexBehavior>().Mark();
+            }
         }
     }
 

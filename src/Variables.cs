@@ -103,7 +103,7 @@ public class Variables : MonoBehaviour
     {
         // The listener only raises a flag, so Update loads the platform parameters on the main
         // loop on the next frame.
-        Communication.OnInitialization.AddListener(delegate { needGPInitialization = true; });
+        Communication.OnInitialization.AddListener(RequestGPInitialization);
 
         if (_instance == null)
         {
@@ -113,6 +113,16 @@ public class Variables : MonoBehaviour
         {
             Destroy(transform.gameObject);
         }
+    }
+
+    private void RequestGPInitialization()
+    {
+        needGPInitialization = true;
+    }
+
+    private void OnDestroy()
+    {
+        Communication.OnInitialization.RemoveListener(RequestGPInitialization);
     }
 
     /// <summary>
@@ -217,17 +227,21 @@ public class Variables : MonoBehaviour
         multipleRotations = GPv3.GetParameter<bool>("multipleRotations");
         UIManager.Instance.TickMutipleRotationsBox(multipleRotations);
 
-        // The scene is mirrored only when left-handed mode is loaded. It begins in the
-        // right-handed layout.
+        // The scene is mirrored only when the loaded hand differs from the layout shown, which
+        // the UI may already have switched.
+        bool wasLeftHandedMode = isLeftHandedMode;
         isLeftHandedMode = GPv3.GetParameter<bool>("hand");
         if (isLeftHandedMode)
         {
             UIManager.Instance.ActivateLeftHand();
-            MirrorScene();
         }
         else
         {
             UIManager.Instance.ActivateRightHand();
+        }
+        if (wasLeftHandedMode != isLeftHandedMode)
+        {
+            MirrorScene();
         }
 
         GhostEnabled = GPv3.GetParameter<bool>("showGhost");

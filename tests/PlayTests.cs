@@ -29,6 +29,8 @@ public class PlayTests
 
     static Vector3 At(string coordinates) => Session.Object("CanvasMatrix/" + coordinates).transform.position;
 
+    static int Pulses() => Session.Output.Split("haptic pulse").Length - 1;
+
     [Fact]
     public void DrawingAnEdgeGrowsTheVertexAndMakesALinkAndATube()
     {
@@ -45,6 +47,17 @@ public class PlayTests
         Assert.NotNull(edge.GetComponent<TubeRenderer>());
         Assert.Equal("0;0;0-0;0;1", edge.GetComponent<EdgeBehavior>().Link.ToString());
         Assert.InRange(edge.transform.Cast<Transform>().Count(t => t.GetComponent<EdgeStarParticle>() != null), 1, 4);
+
+        // Before a session the canvas is unturned: tubes along z and y, each star beside its tube.
+        player = Session.Exercise();
+        player.Draw("0;0;0", "0;0;1");
+        player.Draw("0;0;0", "0;1;0");
+        foreach (TubeRenderer tube in EdgesManager.Instance.GetEdges(true).Select(e => e.GetComponent<TubeRenderer>()))
+        {
+            Vector3 axis = (tube.GetPosition(1) - tube.GetPosition(0)).normalized;
+            foreach (Transform star in tube.transform.Cast<Transform>().Select(t => t.Find("Star")))
+                Assert.True(Vector3.Cross(star.position - tube.GetPosition(0), axis).magnitude > tube.GetRadius());
+        }
     }
 
     [Fact]
@@ -53,6 +66,11 @@ public class PlayTests
         Player player = Playing();
         player.Draw("0;0;0", "0;0;1");
         GameObject edge = EdgesManager.Instance.GetEdges(true)[0];
+        int pulses = Pulses();
+        // 2.5 cm from a vertex along the edge: both in range, the edge is closer by more than 1 cm.
+        player.Run(Point(At("0;0;0") + (At("0;0;1") - At("0;0;0")).normalized * 0.025f), "wait 0.25");
+        Assert.Equal("EdgeSelected", edge.GetComponent<Renderer>().material.name);
+        Assert.Equal(pulses, Pulses());
         player.Run(Point((At("0;0;0") + At("0;0;1")) / 2));
         Assert.Equal("EdgeSelected", edge.GetComponent<Renderer>().material.name);
         player.Run("trigger right down", "trigger right up");
@@ -82,6 +100,41 @@ public class PlayTests
         player.Run("wait 2");
         Assert.Equal(before + 1, Session.Transformations().Length);
         Assert.False(Active("OvniHologram/SmilingFace") || Active("BuzzerHologram/SmilingFace"));
+    }
+
+    [Fact]
+    public void HologramTiltStaysBalancedWhenItsTextOrFaceChangesMidTilt()
+    {
+        Player player = Playing();
+        Image background = Session.Get<Image>("OvniHologram/Background");
+        Color defaultBackground = background.color;
+        void MidTilt()
+        {
+            for (int i = 0; i < 400 && background.color.r < defaultBackground.r + 0.01f; i++) player.Run("wait 0.015625");
+            Assert.True(background.color.r > defaultBackground.r + 0.01f);
+        }
+
+        // One tilting loop: two tilts never add up.
+        for (int i = 0; i < 640; i++)
+        {
+            player.Run("wait 0.015625");
+            Assert.True(background.color.r < defaultBackground.r + 0.06f);
+        }
+
+        MidTilt();
+        Ovni.Instance.ChangeDisplayedText("Mirror");
+        Text mirror = Session.Get<Text>("OvniHologram/Mirror");
+        for (int i = 0; i < 64; i++)
+        {
+            player.Run("wait 0.015625");
+            Assert.True(background.color.r > defaultBackground.r - 0.01f && mirror.color.r > Color.white.r - 0.01f);
+        }
+
+        MidTilt();
+        Ovni.Instance.GetHologram().RightAnswerFeedback();
+        player.Run("wait 1");
+        Assert.InRange(mirror.color.r, Color.white.r - 0.01f, Color.white.r + 0.01f);
+        Assert.True(Session.Get<SpriteRenderer>("OvniHologram/SmilingFace").color.r > Color.white.r - 0.01f);
     }
 
     [Fact]

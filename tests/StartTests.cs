@@ -80,6 +80,11 @@ public class StartTests
         Assert.Contains("Starting session", Session.Output);
         Assert.False(Session.Object("WaitCanvas").activeSelf);
 
+        player = Session.Start("--scene", "Exercise", "--autostart", "0");
+        Session.Get<PatientManager_AutoStart_Exercice>("AutoStart").startButton = null;
+        Frames(player, 1);
+        Assert.Contains("[GPV3] Exercice : Button triggered !", Session.Output);
+
         player = Session.Start();
         player.Run("wait 1");
         Assert.Equal("Menu", EngineHost.ActiveScene);

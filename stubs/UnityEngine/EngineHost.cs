@@ -311,6 +311,7 @@ namespace UnityEngine
                 foreach (Component c in g.components)
                 {
                     c.destroyed = true;
+                    if (c.awoken) Call(c, "OnDestroy");
                 }
                 sceneObjects.Remove(g);
                 sceneComponents.RemoveAll(c => c.gameObject == (object)g);
