@@ -229,20 +229,7 @@ public class Variables : MonoBehaviour
 
         // The scene is mirrored only when the loaded hand differs from the layout shown, which
         // the UI may already have switched.
-        bool wasLeftHandedMode = isLeftHandedMode;
-        isLeftHandedMode = GPv3.GetParameter<bool>("hand");
-        if (isLeftHandedMode)
-        {
-            UIManager.Instance.ActivateLeftHand();
-        }
-        else
-        {
-            UIManager.Instance.ActivateRightHand();
-        }
-        if (wasLeftHandedMode != isLeftHandedMode)
-        {
-            MirrorScene();
-        }
+        InvertScene(GPv3.GetParameter<bool>("hand"));
 
         GhostEnabled = GPv3.GetParameter<bool>("showGhost");
         UIManager.Instance.TickGhostBox(GhostEnabled);
