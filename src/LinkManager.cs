@@ -49,20 +49,20 @@ public class LinkManager : MonoBehaviour
     {
         // Duplicates are rejected by LinkComparer, so a link given with its endpoints reversed
         // counts as already present.
-        Link linkToAddToCanvas = new Link(vertexA,vertexB);
+        Link linkToAdd = new Link(vertexA,vertexB);
         if (isCanvasLink)
         {
             // Null means the link already existed in the chosen set; callers must handle that
             // case.
-            if (!linksInCanvas.Add(linkToAddToCanvas)) return null;
+            if (!linksInCanvas.Add(linkToAdd)) return null;
             
-            return linkToAddToCanvas;
+            return linkToAdd;
         }
         else
         {
-            if (!linksInModel.Add(linkToAddToCanvas)) return null;   
+            if (!linksInModel.Add(linkToAdd)) return null;   
             
-            return linkToAddToCanvas;
+            return linkToAdd;
         }
 
     }

@@ -97,10 +97,10 @@ public class ShapeParser : MonoBehaviour
                 // Lines not starting with '{', such as blank trailing lines, are skipped.
                 if (loadedShapes.Split('\n')[i].StartsWith("{"))
                 {
-                    Shape link = JsonUtility.FromJson<Shape>(loadedShapes.Split('\n')[i]);
-                    if (link.name == shapename)
+                    Shape shape = JsonUtility.FromJson<Shape>(loadedShapes.Split('\n')[i]);
+                    if (shape.name == shapename)
                     {
-                        linksToDraw = link;
+                        linksToDraw = shape;
                         break;
                     }
                 }
@@ -158,22 +158,22 @@ public class ShapeParser : MonoBehaviour
             {
                 if (loadedShapes.Split('\n')[i].StartsWith("{"))
                 {
-                    Shape link = JsonUtility.FromJson<Shape>(loadedShapes.Split('\n')[i]);
+                    Shape shape = JsonUtility.FromJson<Shape>(loadedShapes.Split('\n')[i]);
                     // Difficulties other than easy, medium and hard are only listed in the full
                     // list.
-                    if (link.difficulty == "easy")
+                    if (shape.difficulty == "easy")
                     {
-                        easyShapeNames.Add(link.name);
+                        easyShapeNames.Add(shape.name);
                     }
-                    else if (link.difficulty == "medium")
+                    else if (shape.difficulty == "medium")
                     {
-                        mediumShapeNames.Add(link.name);
+                        mediumShapeNames.Add(shape.name);
                     }
-                    else if (link.difficulty == "hard")
+                    else if (shape.difficulty == "hard")
                     {
-                        hardShapeNames.Add(link.name);
+                        hardShapeNames.Add(shape.name);
                     }
-                    allShapeNames.Add(link.name);
+                    allShapeNames.Add(shape.name);
                     
                 }
             }

@@ -10,8 +10,7 @@ public class ToggleControl : MonoBehaviour
     [SerializeField] private System.Collections.Generic.List<Toggle> toggles;
 
     public void UpdateToggles(){
-        // Despite the name, this stays true only when no toggle in the list is on.
-        bool isAnyToggleOn = true;
+        bool areAllTogglesOff = true;
 
         // Copies the second toggle's colours first, so the greyed normal colour below starts from
         // that style; needs at least two toggles.
@@ -19,11 +18,11 @@ public class ToggleControl : MonoBehaviour
 
         foreach (Toggle toggle in toggles){
             if (toggle.isOn){
-                isAnyToggleOn = false;
+                areAllTogglesOff = false;
             }
         }
         
-        if (isAnyToggleOn){
+        if (areAllTogglesOff){
             MinimalToggle.isOn = true;
             ColorBlock turnedColorBlock = MinimalToggle.colors;
             turnedColorBlock.normalColor = new Color(0.7843137f, 0.7843137f, 0.7843137f, 1f);

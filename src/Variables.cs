@@ -438,7 +438,7 @@ public class Variables : MonoBehaviour
     /// Get the state of the duplication option.
     /// </summary>
     /// <returns>True if the shape can be duplicated. False elsewhile</returns>
-    public bool GetNoMirrorBool()
+    public bool GetDuplicationBool()
     {
         return duplication;
     }
