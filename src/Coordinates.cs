@@ -102,7 +102,7 @@ public class Coordinates : System.IEquatable<Coordinates>{
 	}
 	public Vector3 CoordinatesToVector3()
 	{
-		return new Vector3((float)x, (float)y, (float)z);
+		return new Vector3(x, y, z);
 	}
 
 	public static Vector3Int CoordinatesToVector3Int(Coordinates coord)
@@ -142,8 +142,7 @@ public class Coordinates : System.IEquatable<Coordinates>{
 			return false;
 
 		else{
-			Coordinates c = (Coordinates) obj;
-			return Equals(c);
+			return Equals((Coordinates) obj);
 		}
 	}
 

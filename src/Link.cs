@@ -86,9 +86,7 @@ public class Link : IEquatable<Link>
             return false;
         }
 
-        Link l = obj as Link;
-        
-        return Equals(l);
+        return Equals(obj as Link);
     }
 
 
@@ -127,7 +125,6 @@ public class Link : IEquatable<Link>
         Coordinates.Coordinates sourceOfLink = new Coordinates.Coordinates((int)long.Parse(sourceCoords[0]), (int)long.Parse(sourceCoords[1]), (int)long.Parse(sourceCoords[2]));
         Coordinates.Coordinates targetOfLink = new Coordinates.Coordinates((int)long.Parse(targetCoords[0]), (int)long.Parse(targetCoords[1]), (int)long.Parse(targetCoords[2]));
 
-        Link newLink = new Link(sourceOfLink, targetOfLink);
-        return newLink;
+        return new Link(sourceOfLink, targetOfLink);
     }
 }

@@ -60,7 +60,7 @@ public class Matrix : MonoBehaviour
         float scaleFactor;
 
         //To avoid dividing by 0, the step is set to 0 and every vertex is placed in the center of the matrix
-        scaleFactor = blankVertexPrefab.transform.localScale.x * 0.25f * (1f * gridSize) / vertexAmountPerDimension;
+        scaleFactor = blankVertexPrefab.transform.localScale.x * 0.25f * gridSize / vertexAmountPerDimension;
         if (isCanvas)
         {
             VerticesManager.Instance.SetDefaultCanvasScale(new Vector3(scaleFactor, scaleFactor, scaleFactor));
@@ -293,7 +293,7 @@ public class Matrix : MonoBehaviour
         float scaleFactor;
 
         //To avoid dividing by 0, the step is set to 0 and every vertex is placed in the center of the matrix
-        scaleFactor = blankVertexPrefab.transform.localScale.x * 0.25f * (1f * gridSize) / vertexAmountPerDimension;
+        scaleFactor = blankVertexPrefab.transform.localScale.x * 0.25f * gridSize / vertexAmountPerDimension;
         if (isCanvas)
         {
             VerticesManager.Instance.SetDefaultCanvasScale(new Vector3(scaleFactor, scaleFactor, scaleFactor));

@@ -50,7 +50,7 @@ public class PatientManager_AutoStart_Exercice : MonoBehaviour
             {
                 // Milliseconds to seconds, with negatives clamped to 0. For example, 2500 gives
                 // 2.5 s.
-                _autoStartAfterSeconds = Mathf.Max(((float)(autoStartDelayMs)) / 1000.0f, 0);
+                _autoStartAfterSeconds = Mathf.Max(autoStartDelayMs / 1000.0f, 0);
             }
 
             Debug.Log("[GPV3] Exercice : AutoStart needed after " + _autoStartAfterSeconds.ToString() + "s");

@@ -591,8 +591,7 @@ public class Variables : MonoBehaviour
     public void AddTimeToAverage()
     {
         valuesAddedToAverage++;
-        float sessionAverage = (totalTime += lastTime) / valuesAddedToAverage;
-        averageTime = sessionAverage;
+        averageTime = (totalTime += lastTime) / valuesAddedToAverage;
         // The displayed average is rounded to three decimals. The stored value is not rounded.
         AverageTime.text = Math.Round(averageTime, 3).ToString();     
     }
@@ -842,7 +841,7 @@ public class Variables : MonoBehaviour
     public void SetExercicesDoneRight(int value)
     {
         ExercicesDoneRight = value;
-        UIScore.text = (ExercicesDoneRight).ToString() + "/" + ExercicesDone.ToString();
+        UIScore.text = ExercicesDoneRight.ToString() + "/" + ExercicesDone.ToString();
     }
 
     public int GetExercicesDoneWrong()
